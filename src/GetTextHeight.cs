@@ -1,0 +1,34 @@
+using UnityEngine;
+
+public class GetTextHeight : MonoBehaviour
+{
+    Font chatText;
+
+    private void Awake()
+    {
+        chatText = gameObject.GetComponent<Font>();
+    }
+    private void Update()
+    {
+    }
+
+    /// <summary>
+    /// Sums the glyph advances of the message in pixels at the font's own size, e.g. three glyphs
+    /// of advance 10 give 30.
+    /// </summary>
+    public int CalculateLengthOfMessage(string message)
+    {
+        int totalLength = 0;
+        Font myFont = chatText;
+        CharacterInfo characterInfo = new CharacterInfo();
+
+        char[] arr = message.ToCharArray();
+
+        foreach (char c in arr)
+        {
+            myFont.GetCharacterInfo(c, out characterInfo, chatText.fontSize);
+            totalLength += characterInfo.advance;
+        }
+        return totalLength;
+    }
+}
