@@ -3,7 +3,6 @@ using System.Collections;
 using UnityEngine.UI;
 using System.Collections.Generic;
 using UnityEngine.EventSystems;
-using SimpleJSON;
 using UnityEngine.SceneManagement;
 using Newtonsoft.Json;
 using System;

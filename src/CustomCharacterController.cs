@@ -382,7 +382,7 @@ public class CustomCharacterController : MonoBehaviour {
         m_Player.transform.localRotation = Quaternion.Euler(0f, 0f, Random.Range(0, 360));
 
         // SCORE MODE :소대에 숨었을졍우 스텔스 처리
-        if(GameManager.getInstance().m_ModeType == GameManager.STAGEMODE.MODE_SCORE)
+        if(GameManager.getInstance().m_ModeType == GameManager.STAGEMODE.MODE_STAYZONE)
         {
             m_Player.m_Body.GetComponent<StayZoneCheck>().enabled = true;
         }
@@ -416,7 +416,7 @@ public class CustomCharacterController : MonoBehaviour {
                 m_Enemy[index].gameObject.name = PlayerInfo.getInstance().m_RoomInfoList[i].m_UserName;
                 m_Enemy[index].transform.localRotation = Quaternion.Euler(0f, 0f, Random.Range(0, 360));
                 // SCORE MODE :소대에 숨었을경우 스텔스 처리
-                if (GameManager.getInstance().m_ModeType == GameManager.STAGEMODE.MODE_SCORE)
+                if (GameManager.getInstance().m_ModeType == GameManager.STAGEMODE.MODE_STAYZONE)
                 {
                     m_Enemy[index].m_Body.GetComponent<StayZoneCheck>().enabled = true;
                 }

@@ -38,11 +38,11 @@ public class RematchWaitSceneAction : MonoBehaviour
 
             m_ModeName2.origin = (int)GameManager.getInstance().m_RoomBaseModeType;
             int mode = (int)GameManager.getInstance().m_RoomBaseModeType;
-            if (mode == (int)GameManager.ModeType.RANDOM)
+            if (mode == (int)GameManager.STAGEMODE.MODE_RANDOM)
             {
                 // Random mode resolves to a concrete mode below RANDOM; origin still carries the
                 // room's base mode.
-                mode = Random.Range(0, (int)GameManager.ModeType.RANDOM);
+                mode = Random.Range(0, (int)GameManager.STAGEMODE.MODE_RANDOM);
                 m_ModeName2.name = string.Format("{0}", mode);
             }
             else
