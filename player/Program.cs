@@ -17,6 +17,7 @@ static class Program
 
     static void Main(string[] args)
     {
+        Console.SetOut(new System.IO.StreamWriter(Console.OpenStandardOutput()) { AutoFlush = true });
         Application.version = "1.1.9";
         Engine.RegisterScene(0, Scenes.BuildLogo);
         Engine.RegisterScene(1, Scenes.BuildGame);

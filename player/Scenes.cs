@@ -246,7 +246,7 @@ static class Scenes
     {
         GameObject root = Obj("LobbyScene", (Transform)null, false);
         LobbyAction lobby = root.AddComponent<LobbyAction>();
-        lobby.m_HostBanTime = 30;
+        lobby.m_HostBanTime = 15;
         refresh.m_LobbyAction = lobby;
 
         GameObject canvas = Screen("LobbyCanvas", root, true, true);

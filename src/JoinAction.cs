@@ -131,9 +131,9 @@ public class JoinAction : MonoBehaviour {
                     // lines after the code still pastes.
                     string[] contentSplit = content.Split('\n');
 
-                    // Clipboard text whose first line lacks "IMAI" is ignored and the field keeps
+                    // Clipboard text whose first line lacks the room-code prefix "CYVINOR" is ignored and the field keeps
                     // its old text.
-                    if (contentSplit[0].Contains("IMAI"))
+                    if (contentSplit[0].Contains("CYVINOR"))
                     {
                         Debug.Log("SplitContent : " + contentSplit[0]);
                         m_RoomIDInputField.text = contentSplit[0];
