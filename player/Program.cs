@@ -34,7 +34,7 @@ static class Program
         foreach (string line in lines.GetConsumingEnumerable())
         {
             try { Run(line.Trim()); }
-            catch (Exception e) { Console.WriteLine("error: " + e.Message); }
+            catch (Exception e) { Console.WriteLine("error: " + e); }
         }
         Application.Quit();
     }

@@ -139,7 +139,7 @@ static class Scenes
         GameObject gameScene = BuildGameScene(refresh, game, prefabs, mainCamera);
         GameObject rematch = Obj("RematchWaitScene", (Transform)null, false);
         RematchWaitSceneAction rematchAction = rematch.AddComponent<RematchWaitSceneAction>();
-        rematchAction.m_MapLoader = refresh.m_MapLoader;
+        rematchAction.m_MapLoader = refresh.m_GameModeConfirm.m_MapLoader = refresh.m_MapLoader;
         Txt("Text", rematch, "Waiting for the next match...");
         refresh.m_RematchScene = rematchAction;
 
