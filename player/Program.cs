@@ -150,6 +150,14 @@ static class Program
     static void Drag(string path, Vector2 to)
     {
         GameObject go = Touchable(path);
+        Slider slider = go == null ? null : go.GetComponent<Slider>();
+        if (slider != null)
+        {
+            // A slider takes the value under the pointer along its width.
+            float left = go.transform.position.x, width = ((RectTransform)go.transform).sizeDelta.x;
+            slider.value = slider.minValue + (to.x - left) / width * (slider.maxValue - slider.minValue);
+            return;
+        }
         EventTrigger trigger = go == null ? null : go.GetComponent<EventTrigger>();
         if (trigger == null) { Console.WriteLine("nothing to drag on " + path); return; }
         trigger.Fire(EventTriggerType.PointerDown, Pointer(Center(go)));
@@ -186,7 +194,8 @@ static class Program
             if (image != null && (image.sprite != null || image.fillAmount < 1))
                 parts.Add("image " + (image.sprite == null ? "-" : image.sprite.name)
                     + (image.fillAmount < 1 ? string.Format(CultureInfo.InvariantCulture, " fill {0:F2}", image.fillAmount) : "")
-                    + (image.color.a < 1 ? string.Format(CultureInfo.InvariantCulture, " alpha {0:F2}", image.color.a) : ""));
+                    + (image.color.a < 1 ? string.Format(CultureInfo.InvariantCulture, " alpha {0:F2}", image.color.a) : "")
+                    + (image.rectTransform.sizeDelta.x > 0 ? " at " + image.rectTransform.anchoredPosition + " size " + image.rectTransform.sizeDelta : ""));
             Toggle toggle = go.GetComponent<Toggle>();
             if (toggle != null) parts.Add("toggle " + (toggle.isOn ? "on" : "off"));
             Slider slider = go.GetComponent<Slider>();

@@ -190,6 +190,7 @@ static class Scenes
         Image moveRect = Img("MoveRect", joystick, "joystick_area", false);
         Place(moveRect, 0, 0, 1280, 720);
         Slider slider = Obj("SizeSlider", joystick).AddComponent<Slider>();
+        Place(slider, 400, 40, 400, 30);
         JoystickPositionController preview = Img("Preview", joystick, "joystick").gameObject.AddComponent<JoystickPositionController>();
         Place(preview.transform, SaveDataManager.JoystickDefaultX, SaveDataManager.JoystickDefaultY, SaveDataManager.JoystickDefaultSize, SaveDataManager.JoystickDefaultSize);
         preview.m_MoveRect = moveRect;

@@ -10,6 +10,8 @@ public class CheckPing : MonoBehaviour
 	// Use this for initialization
 	void Start ()
     {
+        StartCoroutine(USAPingCheck());
+        StartCoroutine(KORPingCheck());
 	}
 	
 	// Update is called once per frame

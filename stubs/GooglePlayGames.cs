@@ -1,5 +1,6 @@
 // Stand-in for Google Play Games sign-in and saved games: sign-in succeeds with a local player
-// name (setting UNITY_PLAYER_NAME), and saved games are files under the data folder.
+// name (setting UNITY_PLAYER_NAME) unless UNITY_SIGNED_OUT=1 says the device has no account, and
+// saved games are files under the data folder.
 using System;
 using System.IO;
 using GooglePlayGames.BasicApi;
@@ -20,7 +21,11 @@ namespace GooglePlayGames
         public ILocalUser localUser { get { return this; } }
         public bool authenticated { get { return m_Authenticated; } }
         public string userName { get { return m_Authenticated ? Environment.GetEnvironmentVariable("UNITY_PLAYER_NAME") ?? "LocalPlayer" : ""; } }
-        public void Authenticate(Action<bool> callback) { m_Authenticated = true; callback(true); }
+        public void Authenticate(Action<bool> callback)
+        {
+            m_Authenticated = Environment.GetEnvironmentVariable("UNITY_SIGNED_OUT") != "1";
+            callback(m_Authenticated);
+        }
         public void SignOut() { m_Authenticated = false; }
         public ISavedGameClient SavedGame { get; } = new FileSavedGameClient();
     }

@@ -445,7 +445,7 @@ namespace UnityEngine
             if (!s_Methods.TryGetValue((type, name), out MethodInfo m))
             {
                 for (Type t = type; t != null && m == null; t = t.BaseType)
-                    m = t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
+                    m = t.GetMethods(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
                         .FirstOrDefault(x => x.Name == name);
                 s_Methods[(type, name)] = m;
             }
