@@ -196,6 +196,8 @@ static class Program
                     + (image.fillAmount < 1 ? string.Format(CultureInfo.InvariantCulture, " fill {0:F2}", image.fillAmount) : "")
                     + (image.color.a < 1 ? string.Format(CultureInfo.InvariantCulture, " alpha {0:F2}", image.color.a) : "")
                     + (image.rectTransform.sizeDelta.x > 0 ? " at " + image.rectTransform.anchoredPosition + " size " + image.rectTransform.sizeDelta : ""));
+            CanvasGroup group = go.GetComponent<CanvasGroup>();
+            if (group != null && group.alpha < 1) parts.Add(string.Format(CultureInfo.InvariantCulture, "group alpha {0:F2}", group.alpha));
             Toggle toggle = go.GetComponent<Toggle>();
             if (toggle != null) parts.Add("toggle " + (toggle.isOn ? "on" : "off"));
             Slider slider = go.GetComponent<Slider>();

@@ -61,7 +61,7 @@ public class GameModeConfirm : MonoBehaviour
                     if (m_SelectedMode == 5)
                     {
                         temp = Random.Range(0, 5);
-                        m_ModeName2.name = string.Format("{0}", Random.Range(0,temp));
+                        m_ModeName2.name = string.Format("{0}", temp);
                     }
                     else
                     {
@@ -88,7 +88,7 @@ public class GameModeConfirm : MonoBehaviour
                         if (m_SelectedMode == 5)
                         {
                             temp = Random.Range(0, 5);
-                            m_ModeName2.name = string.Format("{0}", Random.Range(0, temp));
+                            m_ModeName2.name = string.Format("{0}", temp);
                         }
                         else
                         {
