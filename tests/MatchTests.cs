@@ -164,4 +164,119 @@ public class MatchTests
             }
         }
     }
+
+    // Bob walks onto Ann and punches; Ann dies and Bob is the last one standing.
+    static void BobKillsAnn(Game ann, Game bob)
+    {
+        WalkTo(bob, Pos(bob.Show(), "Ann"));
+        ann.Type("wait 4");
+        bob.Show("key Z\nwait 1");
+        ann.WaitFor("> wait 4");
+    }
+
+    [Fact]
+    public void AllKillEndsInWinLoseOrDraw()
+    {
+        using Server server = Server.Start("BOT_COUNT=0");
+        string bobData = Repo.TempDir();
+        (Game ann, Game bob) = Match(server, 1, bobData);
+        using (ann) using (bob)
+        {
+            BobKillsAnn(ann, bob);
+            string screen = bob.Show("wait 2.5");
+            Assert.Contains("Result/ResultText: image result_win", screen);
+            Assert.Contains("SoundManager plays win", bob.Output);
+            screen = ann.Show("wait 1");
+            Assert.Contains("Result/ResultText: image result_lose", screen);
+            Assert.Contains("SoundManager plays lose", ann.Output);
+            bob.Show("click Result/Exit\nwait 0.5");
+        }
+        using (Game again = Game.Start(server, bobData))
+        {
+            string title = again.Show("wait 3");
+            Assert.Contains("text \"Total Game Count : 1\"", title);
+            Assert.Contains("text \"Win Game Count : 1\"", title);
+        }
+
+        (ann, bob) = Match(server, 1);
+        using (ann) using (bob)
+        {
+            WalkTo(bob, Pos(bob.Show(), "Ann"));
+            ann.Type("key Z\nwait 4");
+            bob.Show("key Z\nwait 4");
+            ann.WaitFor("> wait 4");
+            foreach (Game g in new[] { ann, bob })
+            {
+                Assert.Contains("Result/ResultText: image result_draw", g.Show());
+                Assert.Contains("SoundManager plays draw", g.Output);
+            }
+        }
+    }
+
+    [Fact]
+    public void ResultLeadsToRematchObserveOrExit()
+    {
+        using Server server = Server.Start("BOT_COUNT=0");
+        string bobData = Repo.TempDir();
+        System.IO.File.WriteAllText(System.IO.Path.Combine(bobData, "playerprefs.json"), "{\"AdCount\":\"3\"}");
+        (Game ann, Game bob) = Match(server, 1, bobData);
+        using (ann) using (bob)
+        {
+            WalkTo(bob, Pos(bob.Show(), "Ann"));
+            ann.Type("wait 1.5");
+            bob.Type("key Z\nwait 6");
+            string screen = ann.Show("click Result/Observer\nwait 0.1");
+            Assert.Contains("GameCamera: camera size 8", screen);
+            Assert.DoesNotContain("Result/", screen);
+            ann.Show("wait 3\nclick Result/Rematch\nwait 0.5");
+            bob.WaitFor("> wait 6");
+            Assert.Contains("[Ad] interstitial shown", bob.Output);
+            Assert.Single(Regex.Matches(bob.Show(), "AllKillRow\\(Clone\\)/Ready: image toggle, toggle on"));
+            ann.Type("wait 9");
+            bob.Show("click Result/Rematch\nwait 0.5");
+            Assert.Contains("ChangeScene", ann.WaitFor("[SocketIO] ReadyForGame received", 20, ann.Output.IndexOf("click Result/Rematch")));
+            Assert.Contains("[screen] GameScene", bob.Show("wait 8"));
+            Assert.Contains("[screen] GameScene", ann.Show());
+
+            BobKillsAnn(ann, bob);
+            ann.Show("wait 2\nclick Result/Exit\nwait 0.5");
+            Assert.Contains("[Ad] interstitial shown", ann.Output);
+            Assert.Contains("[screen] TitleScene", ann.Show());
+            Assert.Contains("[screen] TitleScene", bob.Show("wait 24"));
+        }
+    }
+
+    [Fact]
+    public void InGameChatShowsOnBothAndFades()
+    {
+        using Server server = Server.Start("BOT_COUNT=0");
+        (Game ann, Game bob) = Match(server, 1);
+        using (ann) using (bob)
+        {
+            bob.Type("wait 2");
+            string screen = ann.Show("type ChatCanvas/Input hello\nwait 1");
+            Assert.Equal("[Ann] hello", Chat(screen));
+            Assert.DoesNotContain("ChatCanvas: group alpha", screen);
+            screen = bob.Show();
+            Assert.Equal("[Ann] hello", Chat(screen));
+            Assert.Contains("ChatCanvas: group alpha 0.00", ann.Show("wait 3.5"));
+        }
+    }
+
+    [Fact]
+    public void LeavingMidMatchHandsTheOthersTheResult()
+    {
+        using Server server = Server.Start("BOT_COUNT=0");
+        (Game ann, Game bob) = Match(server, 1);
+        using (ann)
+        {
+            bob.Type("quit");
+            bob.WaitFor("[Application] Quit");
+            bob.Dispose();
+            string screen = ann.Show("wait 3");
+            Assert.Contains("<color=#ff0000>Bob is out.</color>", Chat(screen));
+            Assert.DoesNotContain("AllKillRow(Clone)/Name: text \"Bob\"", screen);
+            Assert.Contains("Result/ResultText: image result_win", screen);
+        }
+    }
 }
