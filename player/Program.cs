@@ -19,7 +19,9 @@ static class Program
     {
         Console.SetOut(new System.IO.StreamWriter(Console.OpenStandardOutput()) { AutoFlush = true });
         Application.version = "1.1.9";
-        Engine.RegisterScene(0, Scenes.BuildLogo);
+        // `spawn-tool MAP` opens that map with SpawnPositionMaker, as the editor would.
+        if (args.Length == 2 && args[0] == "spawn-tool") Engine.RegisterScene(0, () => Scenes.BuildSpawnTool(args[1]));
+        else Engine.RegisterScene(0, Scenes.BuildLogo);
         Engine.RegisterScene(1, Scenes.BuildGame);
         Engine.LoadScene(0);
 
@@ -62,7 +64,11 @@ static class Program
             case "send":
                 GameObject target = Find(w[1]);
                 if (target == null) { Console.WriteLine("no active object " + w[1]); break; }
-                foreach (MonoBehaviour mb in target.GetComponents<MonoBehaviour>()) Engine.Call(mb, w[2], rest(3));
+                foreach (MonoBehaviour mb in target.GetComponents<MonoBehaviour>())
+                {
+                    object result = Engine.Call(mb, w[2], rest(3));
+                    if (result != null) Console.WriteLine(w[2] + " returned " + result);
+                }
                 break;
             case "clipboard": AndroidJavaObject.Clipboard = rest(1); break;
             case "pause": Engine.SendToAll("OnApplicationPause", true); Engine.Paused = true; break;

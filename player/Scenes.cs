@@ -133,6 +133,9 @@ static class Scenes
         NotificationCanvas notification = Screen("NotificationCanvas", overlay, false, false).AddComponent<NotificationCanvas>();
         notification.m_Text = Txt("Text", notification.gameObject);
         refresh.m_NotificationCanvas = notification;
+        GameObject measure = Obj("TextMeasure", overlay);
+        measure.AddComponent<Font>();
+        measure.AddComponent<GetTextHeight>();
 
         GameObject title = BuildTitle(refresh, prefabs, mainCamera);
         GameObject lobby = BuildLobby(refresh, prefabs);
@@ -385,9 +388,14 @@ static class Scenes
         return go;
     }
 
-    static GameObject Map(string name, GameObject prefabs, GameObject tile, bool stayZone)
+    static readonly string[] MapNames = { "map_stayzone", "map_allkill", "map_taggercatch", "map_assasin", "map_awakening" };
+
+    // One map per mode: 3x3 tiles, two houses, and the stay zone in the first.
+    static GameObject Map(string name, GameObject parent)
     {
-        GameObject map = Obj(name, prefabs);
+        GameObject tile = Obj("Tile", Obj("TilePrefab", parent, false));
+        tile.AddComponent<SpriteRenderer>().sprite = Spr("tile");
+        GameObject map = Obj(name, parent);
         MapTileMaker maker = map.AddComponent<MapTileMaker>();
         maker.m_Tiles = Obj("Tiles", map).transform;
         maker.m_TilePrefab = tile;
@@ -406,7 +414,7 @@ static class Scenes
             collision.AddComponent<Rigidbody>();
             collision.AddComponent<HouseCollision>();
         }
-        if (stayZone)
+        if (name == MapNames[0])
         {
             GameObject zone = Obj("stayzone", map);
             zone.AddComponent<SpriteRenderer>().sprite = Spr("stayzone");
@@ -417,10 +425,20 @@ static class Scenes
         return map;
     }
 
+    // The editor's spawn tool: the map with SpawnPositionMaker and its probe prefab; A prints the cells.
+    public static void BuildSpawnTool(string mapName)
+    {
+        GameObject probe = Obj("Probe", Obj("Prefabs", (Transform)null, false));
+        probe.AddComponent<BoxCollider>().size = new Vector3(2, 2, 1);
+        probe.AddComponent<SpawnColliderTriggerCheck>();
+        GameObject map = Map(mapName, Obj("Editor", (Transform)null));
+        map.AddComponent<SpawnPositionMaker>().m_ColliderCheckerPrefab = probe;
+    }
+
     static GameObject Effect(string path, GameObject prefabs)
     {
         GameObject effect = Obj(path.Substring(path.IndexOf('/') + 1), prefabs);
-        effect.AddComponent<SpriteRenderer>();
+        effect.AddComponent<SpriteRenderer>().sprite = Spr("effect_" + effect.name);
         effect.AddComponent<Animator>();
         effect.AddComponent<autodestroy>();
         Resources.Prefabs[path] = effect;
@@ -434,12 +452,9 @@ static class Scenes
         loader.m_MainCamera = mainCamera;
         refresh.m_MapLoader = loader;
 
-        GameObject tile = Obj("Tile", prefabs);
-        tile.AddComponent<SpriteRenderer>().sprite = Spr("tile");
-        string[] mapNames = { "map_stayzone", "map_allkill", "map_taggercatch", "map_assasin", "map_awakening" };
-        loader.m_Maps = new MapLoader.MultiDimensionalGameObject[mapNames.Length];
-        for (int i = 0; i < mapNames.Length; i++)
-            loader.m_Maps[i] = new MapLoader.MultiDimensionalGameObject { GameObjectArray = new[] { Map(mapNames[i], prefabs, tile, i == 0) } };
+        loader.m_Maps = new MapLoader.MultiDimensionalGameObject[MapNames.Length];
+        for (int i = 0; i < MapNames.Length; i++)
+            loader.m_Maps[i] = new MapLoader.MultiDimensionalGameObject { GameObjectArray = new[] { Map(MapNames[i], prefabs) } };
 
         Effect("Prefabs/hide", prefabs);
         Effect("Prefabs/awaken", prefabs).AddComponent<Awaken_sound>().gameObject.AddComponent<AudioSource>().clip = Clip("awaken");
@@ -509,7 +524,7 @@ static class Scenes
         PunchLimit_HP hp = Obj("PunchHP", hud, false).AddComponent<PunchLimit_HP>();
         hp.m_HPText = Txt("Text", hp.gameObject);
         hp.m_HPFill = Img("Fill", hp.gameObject, "hp_fill");
-        hp.m_UseHP = 20;
+        hp.m_UseHP = 40;
         hp.m_HPMax = 100;
         hp.m_RecoveryHPPerSecond = 2;
         game.m_PunchLimit_HP = hp;

@@ -278,6 +278,7 @@ public class PlayerManager : MonoBehaviour
                 {
                     //공격
                     Debug.Log("ATTACK");
+                    GameManager.getInstance().PunchLimit_HPReduce();
                     m_Animation.SetAnimationState(CharacterAnimation.PLAYERSTATE.STATE_ATTACK);
 
                     //여기서 전송

@@ -101,13 +101,14 @@ sealed class Game : Proc
 {
     public readonly string Data;
 
-    Game(string data, Dictionary<string, string> env)
-        : base("dotnet", Path.Combine(AppContext.BaseDirectory, "player.dll"), env)
+    Game(string data, Dictionary<string, string> env, string args)
+        : base("dotnet", Path.Combine(AppContext.BaseDirectory, "player.dll") + args, env)
     {
         Data = data;
     }
 
-    // One game process against the server, with its own data folder unless one is given.
+    // One game process against the server, with its own data folder unless one is given; a setting
+    // without '=' is a program argument.
     public static Game Start(Server server, string data = null, params string[] settings)
     {
         data = data ?? Repo.TempDir();
@@ -118,8 +119,11 @@ sealed class Game : Proc
             ["UNITY_HTTP_BASE"] = "http://127.0.0.1:" + server.Port,
             ["GAME_SOCKET_URL"] = "http://127.0.0.1:" + server.Port,
         };
-        foreach (string s in settings) env[s.Split('=')[0]] = s.Substring(s.IndexOf('=') + 1);
-        return new Game(data, env);
+        string args = "";
+        foreach (string s in settings)
+            if (s.Contains('=')) env[s.Split('=')[0]] = s.Substring(s.IndexOf('=') + 1);
+            else args += " " + s;
+        return new Game(data, env, args);
     }
 
     // Runs commands, then `show`, and returns what that show printed.

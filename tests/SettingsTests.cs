@@ -6,9 +6,10 @@ public class SettingsTests
     const string Editor = "UNITY_PLATFORM=WindowsEditor";
 
     // A lone host in the editor may start a match by itself.
-    internal static string SoloMatch(Game game, string name)
+    internal static string SoloMatch(Game game, string name, int modePage = 0)
     {
         game.Show("wait 3\ntype NickName " + name + "\nwait 0.1\nclick QuickMatch\nwait 2");
+        if (modePage > 0) game.Show("drag ModePager " + (640 - 200 * modePage) + " 150\nup ModePager\nwait 0.5");
         return game.Show("click LobbyCanvas/Start\nwait 7");
     }
 

@@ -452,18 +452,19 @@ namespace UnityEngine
             return m;
         }
 
-        // Calls a script message by name, as the engine does; an exception is logged and the loop goes on.
-        internal static bool Call(Component target, string name, params object[] args)
+        // Calls a script message by name, as the engine does, and hands back what it returned; an
+        // exception is logged and the loop goes on.
+        internal static object Call(Component target, string name, params object[] args)
         {
             MethodInfo m = Find(target.GetType(), name);
-            if (m == null) return false;
+            if (m == null) return null;
             try
             {
                 object[] pass = m.GetParameters().Length == 0 ? null : args;
-                m.Invoke(target, pass);
+                return m.Invoke(target, pass);
             }
             catch (TargetInvocationException e) { Debug.LogException(e.InnerException); }
-            return true;
+            return null;
         }
 
         internal static void SendToAll(string name, params object[] args)
