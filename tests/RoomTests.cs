@@ -1,15 +1,9 @@
 using System.Text.RegularExpressions;
 using Xunit;
+using static MatchTests;
 
 public class RoomTests
 {
-    static Game Named(Server server, string name, params string[] settings)
-    {
-        Game game = Game.Start(server, null, settings);
-        game.Show("wait 3\ntype NickName " + name + "\nwait 0.1");
-        return game;
-    }
-
     // Creates a room and returns its code, read from the share panel.
     static string CreateRoom(Game host)
     {
