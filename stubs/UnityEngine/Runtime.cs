@@ -129,7 +129,8 @@ namespace UnityEngine
                 return s_Values;
             }
         }
-        static void Set(string key, string value) { lock (FilePath) { Values[key] = value; File.WriteAllText(FilePath, JsonConvert.SerializeObject(Values)); } }
+        static readonly object s_Lock = new object();
+        static void Set(string key, string value) { lock (s_Lock) { Values[key] = value; File.WriteAllText(FilePath, JsonConvert.SerializeObject(Values)); } }
         public static bool HasKey(string key) { return Values.ContainsKey(key); }
         public static int GetInt(string key, int fallback = 0) { return HasKey(key) ? int.Parse(Values[key]) : fallback; }
         public static float GetFloat(string key, float fallback = 0) { return HasKey(key) ? float.Parse(Values[key], System.Globalization.CultureInfo.InvariantCulture) : fallback; }
