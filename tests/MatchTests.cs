@@ -153,7 +153,9 @@ public class MatchTests
             (Game ann, Game bob) = Match(server, 1);
             using (ann) using (bob)
             {
-                for (int i = 0; i < 8; i++) Assert.True(Pos(bob.Show(), "bot_" + i).X > -100);
+                // Every live bot ends a server move within 4 s; its end position replaces the parked one.
+                string moved = bob.Show("wait 4.5");
+                for (int i = 0; i < 8; i++) Assert.True(Pos(moved, "bot_" + i).X > -100);
                 WalkTo(bob, new Vector(0, 0));
                 ann.Type("wait 4");
                 bob.Show("key Z\nwait 2");
