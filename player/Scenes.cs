@@ -133,9 +133,9 @@ static class Scenes
         NotificationCanvas notification = Screen("NotificationCanvas", overlay, false, false).AddComponent<NotificationCanvas>();
         notification.m_Text = Txt("Text", notification.gameObject);
         refresh.m_NotificationCanvas = notification;
-        GameObject measure = Obj("TextMeasure", overlay);
-        measure.AddComponent<Font>();
-        measure.AddComponent<GetTextHeight>();
+        Text measure = Txt("TextMeasure", overlay);
+        measure.font = new Font();
+        measure.gameObject.AddComponent<GetTextHeight>();
 
         GameObject title = BuildTitle(refresh, prefabs, mainCamera);
         GameObject lobby = BuildLobby(refresh, prefabs);

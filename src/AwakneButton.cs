@@ -130,8 +130,8 @@ public class AwakneButton : MonoBehaviour
             m_FillGauge.fillAmount = m_gaugeValue;
 
             m_isAwakenFlag = false;
-            // The duration resets to a fixed 15 s, not to the inspector value kept in Start.
-            m_reduceDurationElapsedTime = 15;
+            // The duration resets to the inspector value kept in Start.
+            m_reduceDurationElapsedTime = m_basicDurationElapsedTime;
         }
     }
 }

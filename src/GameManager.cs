@@ -604,10 +604,10 @@ public class GameManager : MonoBehaviour
         form.AddField("1", "1");
         UnityWebRequest postrequest = UnityWebRequest.Post("http://house-ad-service.example/v1/house", form);
 
-        // Suspends the coroutine until the request finishes. Only network errors take the log
+        // Suspends the coroutine until the request finishes. Network and HTTP errors take the log
         // branch.
         yield return postrequest.Send();
-        if(postrequest.isNetworkError)
+        if(postrequest.isNetworkError || postrequest.isHttpError)
         {
             Debug.Log(postrequest.error);
         }
@@ -623,7 +623,8 @@ public class GameManager : MonoBehaviour
 
             Debug.Log("Why on earh is this never called?");
             // The pivot Vector2.zero places the sprite's origin at its bottom-left corner.
-            HouseAd_Spr = Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), Vector2.zero);
+            Texture2D texture = www.texture;
+            HouseAd_Spr = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), Vector2.zero);
             HouseAd_Text = string.Format("{0}", jobject["HADList"][0]["name"].str);
             // The package field is turned into a Play Store details link for the ad button.
             m_url = string.Format("https://play.google.com/store/apps/details?id={0}", jobject["HADList"][0]["package"].str);
@@ -631,6 +632,7 @@ public class GameManager : MonoBehaviour
             www.Dispose();
             www = null;
         }
+        postrequest.Dispose();
     }
 
 }

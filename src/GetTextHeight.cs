@@ -1,4 +1,5 @@
 using UnityEngine;
+using UnityEngine.UI;
 
 public class GetTextHeight : MonoBehaviour
 {
@@ -6,7 +7,7 @@ public class GetTextHeight : MonoBehaviour
 
     private void Awake()
     {
-        chatText = gameObject.GetComponent<Font>();
+        chatText = gameObject.GetComponent<Text>().font;
     }
     private void Update()
     {

@@ -75,7 +75,7 @@ public class GoogleManager : MonoBehaviour
         while (!CheckLogin())
         {
             GoogleLogIn();
-            yield return new WaitForSeconds(1.0f);
+            yield return new WaitForSecondsRealtime(1.0f);
         }
         Time.timeScale = 1;
     }

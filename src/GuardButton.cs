@@ -31,6 +31,7 @@ public class GuardButton : MonoBehaviour
     {
         m_isButtonAvailable = true;
         m_isButtonClick = false;
+        m_CurrentElapsedTime = 0;
         m_FillImage.fillAmount = 1;
         m_ToggleButton.isOn = true;
     }

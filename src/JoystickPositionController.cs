@@ -46,12 +46,13 @@ public class JoystickPositionController : MonoBehaviour
 
     void OnEnable()
     {
-        // The EventTrigger is reused, but new entries are added on every enable, so after several
-        // enables one drag runs the handlers several times.
+        // The EventTrigger is reused, and its entries are replaced on every enable, so one drag
+        // runs each handler once.
         if (trigger == null)
         {
             trigger = gameObject.AddComponent<EventTrigger>();
         }
+        trigger.triggers.Clear();
 
         EventTrigger.Entry entry = new EventTrigger.Entry();
         entry.eventID = EventTriggerType.PointerDown;

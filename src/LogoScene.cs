@@ -149,9 +149,9 @@ public class LogoScene : MonoBehaviour
 
         if (Application.platform == RuntimePlatform.Android)
         {
-            AndroidJavaClass cls_UnityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-            AndroidJavaObject objActivity = cls_UnityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
-            AndroidJavaObject objContext = objActivity.Call<AndroidJavaObject>("getApplicationContext");
+            using AndroidJavaClass cls_UnityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
+            using AndroidJavaObject objActivity = cls_UnityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
+            using AndroidJavaObject objContext = objActivity.Call<AndroidJavaObject>("getApplicationContext");
             objActivity.CallStatic("SetUnityContext", objContext);
         }
 
@@ -177,14 +177,10 @@ public class LogoScene : MonoBehaviour
                 }
                 
 
-                // Versions are compared as integers after removing the dots: for example, "1.2.0"
-                // becomes 120 and "1.1.9" becomes 119. Segments of different widths can compare
-                // out of order, and a non-numeric part makes int.Parse throw.
-                Version = Version.Replace(".", string.Empty);
-                int iVersion = int.Parse(Version);
-
-                AppVersion = AppVersion.Replace(".", string.Empty);
-                int iAppVersion = int.Parse(AppVersion);
+                // Versions are compared part by part: "1.10" is newer than "1.1.9". A non-numeric
+                // part makes the parse throw.
+                System.Version iVersion = new System.Version(Version);
+                System.Version iAppVersion = new System.Version(AppVersion);
 
                 // The server check runs only when the app is not behind. Otherwise the scene waits
                 // on the update prompt.
@@ -214,9 +210,10 @@ public class LogoScene : MonoBehaviour
             yield return www.SendWebRequest();
 
             // On an HTTP or network error the callback is never invoked, so no server check
-            // follows and the logo timer stays held at 1s.
+            // follows; the notice is shown and the logo timer stays held at 1s.
             if (www.isHttpError || www.isNetworkError)
             {
+                m_NoticeObject.SetActive(true);
             }
             else if (www.isDone)
             {
@@ -295,6 +292,7 @@ public class LogoScene : MonoBehaviour
             }
             
         }
+        www.Dispose();
     }
 
     public void ApplicationQuit()

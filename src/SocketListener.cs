@@ -33,8 +33,8 @@ public class SocketListener : MonoBehaviour
     private bool m_isThreadRun;
     private RoomInfoListEmitOnly templist;
     /// <summary>
-    /// Shared by both background threads, so a paused-state socket pump and an interval ping never
-    /// run at the same time.
+    /// Shared by both background threads and Update's pump, so a socket pump and an interval ping
+    /// never run at the same time.
     /// </summary>
     private UnityEngine.Object m_IntervalLock;
     /// <summary>
@@ -79,6 +79,8 @@ public class SocketListener : MonoBehaviour
 
         m_JNICallQueue = new Queue<string>();
 
+        m_IntervalLock = new UnityEngine.Object();
+
         // Starts the paused-state pump. It does real work only while m_isAppPaused is true; Update
         // covers the unpaused case.
         m_Thread_UpdateSocket = new Thread(UpdateSocketThread);
@@ -88,7 +90,6 @@ public class SocketListener : MonoBehaviour
         // Keep-alive thread. It pings only after m_isCreateRoom is set; before that, Update sends
         // the same ping on its own 5-second timer.
         m_Thread = new Thread(IntervalThread);
-        m_IntervalLock = new UnityEngine.Object();
         m_isThreadRun = true;
         m_Thread.Start();
 
@@ -178,11 +179,14 @@ public class SocketListener : MonoBehaviour
 
         // Main-thread pump, the counterpart of UpdateSocketThread. The pause flag makes exactly
         // one of the two active.
-        if (!m_isAppPaused)
+        lock (m_IntervalLock)
         {
-            if (SocketIO.Testsingleton.getInstance().IsConnected)
+            if (!m_isAppPaused)
             {
-                SocketIO.Testsingleton.getInstance().UpdateSocket();
+                if (SocketIO.Testsingleton.getInstance().IsConnected)
+                {
+                    SocketIO.Testsingleton.getInstance().UpdateSocket();
+                }
             }
         }
 
@@ -318,8 +322,8 @@ public class SocketListener : MonoBehaviour
     }
 
     /// <summary>
-    /// Compares versions by stripping dots and reading the digits as one integer. For example,
-    /// server "1.2.4" becomes 124 and app "1.2.3" becomes 123, so an update is required.
+    /// Compares versions part by part. For example, server "1.10" is newer than app "1.1.9", so an
+    /// update is required.
     /// </summary>
     public void VersionCheck(SocketIO.SocketIOEvent e)
     {
@@ -337,13 +341,11 @@ public class SocketListener : MonoBehaviour
 
         string serverVersion = e.data.GetField("version").str;
         m_ServerVersion = serverVersion;
-        serverVersion = serverVersion.Replace(".", string.Empty);
-        // int.Parse throws if the version has anything but digits once the dots are removed.
-        int serverNum = int.Parse(serverVersion);
+        // The parse throws if a part of the version has anything but digits.
+        System.Version serverNum = new System.Version(serverVersion);
 
         string appVersion = m_AppVersion;
-        appVersion = appVersion.Replace(".", string.Empty);
-        int appNum = int.Parse(appVersion);
+        System.Version appNum = new System.Version(appVersion);
 
         // Both raw strings, with dots kept, are stored for display before the comparison.
         PlayerInfo.getInstance().m_NowAppVersion = m_AppVersion;
@@ -1654,6 +1656,8 @@ public class SocketListener : MonoBehaviour
 
     void OnApplicationQuit()
     {
+        m_isThreadRun = false;
+        m_isThread_UpdateSocketRun = false;
     }
 
   

@@ -102,6 +102,8 @@ public class SoundManager
 
         m_AudioSource_SFX_Schedule.playOnAwake = false;
         m_AudioSource_SFX_Schedule.loop = false;
+
+        Object.DontDestroyOnLoad(m_Soundsource);
     }
 
 
@@ -140,13 +142,16 @@ public class SoundManager
         }
     }
     /// <summary>
-    /// Skips the SFX setting check that PlaySound applies. An empty array makes the index out of
-    /// range.
+    /// Plays one of the clips if SFX is enabled, like PlaySound. An empty array makes the index out
+    /// of range.
     /// </summary>
     public void RandomizeSfx(params AudioClip[] _clips)
     {
         int randomIndex = Random.Range(0, _clips.Length);
-        m_AudioSource_SFX.PlayOneShot(_clips[randomIndex]);
+        if (SaveDataManager.getInstance().GetSFX() == true)
+        {
+            m_AudioSource_SFX.PlayOneShot(_clips[randomIndex]);
+        }
     }
 
 

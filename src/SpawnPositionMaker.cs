@@ -128,25 +128,24 @@ public class SpawnPositionMaker : MonoBehaviour {
                 }
             }
 
-            // Drops the trailing comma. With no entries it removes the "{" instead, which breaks
-            // the text.
+            // Drops the trailing comma. A zone list with no entries has none, so it keeps its "{".
             xsb.Remove(xsb.Length - 1, 1);
             ysb.Remove(ysb.Length - 1, 1);
 
             xsb.Append("};");
             ysb.Append("};");
 
-            xstaybuilder.Remove(xstaybuilder.Length - 1, 1);
-            ystaybuilder.Remove(ystaybuilder.Length - 1, 1);
+            if (xstaybuilder[xstaybuilder.Length - 1] == ',') xstaybuilder.Remove(xstaybuilder.Length - 1, 1);
+            if (ystaybuilder[ystaybuilder.Length - 1] == ',') ystaybuilder.Remove(ystaybuilder.Length - 1, 1);
             xstaybuilder.Append("};");
             ystaybuilder.Append("};");
 
             Debug.Log(xsb.ToString());
             Debug.Log(ysb.ToString());
             
-            // Fewer than 10 characters means no zone cell was found, usually because the zone
-            // lacks the physics parts needed to fire triggers.
-            if (xstaybuilder.Length < 10)
+            // An empty list means no zone cell was found, usually because the zone lacks the
+            // physics parts needed to fire triggers.
+            if (xstaybuilder.ToString().EndsWith("{};"))
             {
                 Debug.Log("StayZone에 RigidBody, SphereCollider를 붙였나요?");
             }

@@ -36,11 +36,11 @@ public class RoomTests
         Assert.Contains("slot2/Icon: image icon_2", lobby);
         Assert.Contains("SoundManager plays join_exit", alice.Output);
 
-        using Server newer = Server.Start("GAME_VERSION=1.2.0");
+        using Server newer = Server.Start("GAME_VERSION=1.10");
         using Game old = Named(newer, "Carol");
         string screen = old.Show("click QuickMatch\nwait 2");
         Assert.Contains("[screen] TitleScene", screen);
-        Assert.Contains("UpdateCanvas/Version: text \"<color=#ff0000>[Now Version]1.1.9</color>\t\t<color=#0000ff>[Latest Version]1.2.0</color>\"", screen);
+        Assert.Contains("UpdateCanvas/Version: text \"<color=#ff0000>[Now Version]1.1.9</color>\t\t<color=#0000ff>[Latest Version]1.10</color>\"", screen);
     }
 
     [Fact]

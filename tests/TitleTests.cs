@@ -27,7 +27,7 @@ public class TitleTests
             using Game game = Game.Start(server);
             string screen = game.Show("wait 3");
             Assert.Contains("[screen] LogoScene", screen);
-            Assert.DoesNotContain("Notice", screen);
+            Assert.Contains("Notice/Quit", screen);
         }
     }
 

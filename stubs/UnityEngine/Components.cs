@@ -69,7 +69,7 @@ namespace UnityEngine
     }
 
     // Plain metric: a half-width glyph is half the font size, a full-width one the whole size.
-    public class Font : Component
+    public class Font : Object
     {
         public int fontSize = 14;
         internal static int Advance(char c, int size) { return c < 0x1100 ? size / 2 : size; }

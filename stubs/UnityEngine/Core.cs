@@ -187,6 +187,11 @@ namespace UnityEngine
         internal float m_Seconds;
         public WaitForSeconds(float seconds) { m_Seconds = seconds; }
     }
+    public class WaitForSecondsRealtime : YieldInstruction
+    {
+        internal float m_Seconds;
+        public WaitForSecondsRealtime(float seconds) { m_Seconds = seconds; }
+    }
     public class WaitForEndOfFrame : YieldInstruction { }
     public class AsyncOperation : YieldInstruction
     {
@@ -507,6 +512,7 @@ namespace UnityEngine
                 r.Wait = y;
                 r.Frame = Time.frameCount;
                 if (y is WaitForSeconds ws) r.ResumeAt = Time.time + ws.m_Seconds;
+                if (y is WaitForSecondsRealtime wr) r.ResumeAt = Time.realtimeSinceStartup + wr.m_Seconds;
                 return;
             }
         }
@@ -517,6 +523,7 @@ namespace UnityEngine
             if (w is WaitForEndOfFrame) return endOfFrame;
             if (endOfFrame) return false;
             if (w is WaitForSeconds) return Time.time >= r.ResumeAt;
+            if (w is WaitForSecondsRealtime) return Time.realtimeSinceStartup >= r.ResumeAt;
             if (w is Coroutine c) return c.m_Routine.Done;
             if (w is AsyncOperation op) return op.isDone;
             if (w is WWW www) return www.isDone;

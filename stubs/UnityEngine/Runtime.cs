@@ -31,12 +31,14 @@ namespace UnityEngine
     {
         public static float deltaTime { get; private set; }
         public static float time { get; private set; }
+        public static float realtimeSinceStartup { get; private set; }
         public static int frameCount { get; private set; }
         public static float timeScale = 1f;
         internal static void Advance(float realDelta)
         {
             deltaTime = realDelta * timeScale;
             time += deltaTime;
+            realtimeSinceStartup += realDelta;
             frameCount++;
         }
     }

@@ -108,6 +108,7 @@ namespace UnityEngine.UI
     {
         public string text = "";
         public int fontSize = 14;
+        public Font font;
         public bool resizeTextForBestFit;
         public bool supportRichText = true;
 
