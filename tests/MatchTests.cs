@@ -157,9 +157,14 @@ public class MatchTests
                 string moved = bob.Show("wait 4.5");
                 for (int i = 0; i < 8; i++) Assert.True(Pos(moved, "bot_" + i).X > -100);
                 WalkTo(bob, new Vector(0, 0));
-                ann.Type("wait 4");
-                bob.Show("key Z\nwait 2");
-                string hurt = Regex.Match(bob.Output, "BotHit received: BotHit \\{\"hitID\":\"[^\"]+\",\"hurtID\":\"(bot_\\d)\"").Groups[1].Value;
+                // The bots wander between server moves, so Bob punches until one stands in front of him.
+                string hurt = "";
+                for (int punch = 0; punch < 6 && hurt == ""; punch++)
+                {
+                    ann.Type("wait 2");
+                    bob.Show("key Z\nwait 2");
+                    hurt = Regex.Match(bob.Output, "BotHit received: BotHit \\{\"hitID\":\"[^\"]+\",\"hurtID\":\"(bot_\\d)\"").Groups[1].Value;
+                }
                 Assert.NotEqual("", hurt);
                 Assert.Matches(hurt + "/Animation: sprite die_", bob.Show());
                 Assert.Matches(hurt + "/Animation: sprite die_", ann.Show());
