@@ -13,9 +13,6 @@ public class UserSlotAdder : MonoBehaviour
     public float m_Distance;
     public float m_BaseScale;
 
-    /// <summary>
-    /// These constants are not read; the same values are written literally below.
-    /// </summary>
     const float m_StartPosX = 140f;
     const float m_StartPosY = -206f;
 
@@ -36,8 +33,8 @@ public class UserSlotAdder : MonoBehaviour
             // Slots step right by m_Distance from x 140; with a distance of 100, slot 3 sits at x
             // 340, y -206.
             slot.GetComponent<RectTransform>().anchoredPosition = new Vector2(
-                                                            140f + i * m_Distance,
-                                                            -206f);
+                                                            m_StartPosX + i * m_Distance,
+                                                            m_StartPosY);
 
             slot.name = string.Format("slot{0}", i + 1);
 
