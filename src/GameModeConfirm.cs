@@ -55,23 +55,23 @@ public class GameModeConfirm : MonoBehaviour
                     RefreshManager.getInstance().m_LobbyAction.m_isHostBanCountDown = false;
 
                     m_ModeName2.origin = m_SelectedMode;
-                    var temp = m_SelectedMode;
-                    // Mode 5 means random: a real mode 0 to 4 is drawn for the map list, and
-                    // origin keeps 5 so the room still reports the random choice.
-                    if (m_SelectedMode == 5)
+                    var mode = m_SelectedMode;
+                    // For MODE_RANDOM a real mode 0 to 4 is drawn for the map list, and origin
+                    // keeps MODE_RANDOM so the room still reports the random choice.
+                    if (m_SelectedMode == (int)GameManager.STAGEMODE.MODE_RANDOM)
                     {
-                        temp = Random.Range(0, 5);
-                        m_ModeName2.name = string.Format("{0}", temp);
+                        mode = Random.Range(0, (int)GameManager.STAGEMODE.MODE_RANDOM);
+                        m_ModeName2.name = string.Format("{0}", mode);
                     }
                     else
                     {
-                        m_ModeName2.name = string.Format("{0}", temp);
+                        m_ModeName2.name = string.Format("{0}", mode);
                     }
-                    // The map index is drawn from the map list of temp, the chosen real mode, so
+                    // The map index is drawn from the map list of mode, the chosen real mode, so
                     // it is always in range for that mode.
-                    m_ModeName2.rand = Random.Range(0, m_MapLoader.m_Maps[temp].GameObjectArray.Length);
-                    string temp2 = Newtonsoft.Json.JsonConvert.SerializeObject(m_ModeName2);
-                    JSONObject j = JSONObject.Create(temp2);
+                    m_ModeName2.rand = Random.Range(0, m_MapLoader.m_Maps[mode].GameObjectArray.Length);
+                    string jsonString = Newtonsoft.Json.JsonConvert.SerializeObject(m_ModeName2);
+                    JSONObject j = JSONObject.Create(jsonString);
                     SocketIO.Testsingleton.getInstance().Emit("ReadyForGame", j);
 
                     //시작할때
@@ -84,19 +84,19 @@ public class GameModeConfirm : MonoBehaviour
                         RefreshManager.getInstance().m_LobbyAction.m_isHostBanCountDown = false;
 
                         m_ModeName2.origin = m_SelectedMode;
-                        var temp = m_SelectedMode;
-                        if (m_SelectedMode == 5)
+                        var mode = m_SelectedMode;
+                        if (m_SelectedMode == (int)GameManager.STAGEMODE.MODE_RANDOM)
                         {
-                            temp = Random.Range(0, 5);
-                            m_ModeName2.name = string.Format("{0}", temp);
+                            mode = Random.Range(0, (int)GameManager.STAGEMODE.MODE_RANDOM);
+                            m_ModeName2.name = string.Format("{0}", mode);
                         }
                         else
                         {
-                            m_ModeName2.name = string.Format("{0}", temp);
+                            m_ModeName2.name = string.Format("{0}", mode);
                         }
-                        m_ModeName2.rand = Random.Range(0, m_MapLoader.m_Maps[temp].GameObjectArray.Length);
-                        string temp2 = Newtonsoft.Json.JsonConvert.SerializeObject(m_ModeName2);
-                        JSONObject j = JSONObject.Create(temp2);
+                        m_ModeName2.rand = Random.Range(0, m_MapLoader.m_Maps[mode].GameObjectArray.Length);
+                        string jsonString = Newtonsoft.Json.JsonConvert.SerializeObject(m_ModeName2);
+                        JSONObject j = JSONObject.Create(jsonString);
                         SocketIO.Testsingleton.getInstance().Emit("ReadyForGame", j);
                     }
                     else//그 외 플랫폼

@@ -68,8 +68,7 @@ public class MapLoader : MonoBehaviour
         // Instantiate.
         MapRandomBatchStatic.getInstance().Shuffle(m_Maps[iModeType].GameObjectArray[iModeRand].name);
 
-        // Mode value 0 is logged as "StayZone"; other modes are matched by enum name.
-        if ((int)GameManager.getInstance().m_ModeType == 0)
+        if (GameManager.getInstance().m_ModeType == GameManager.STAGEMODE.MODE_STAYZONE)
         {
             FirebaseAnalytics.LogEvent("StayZone");
         }

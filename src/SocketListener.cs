@@ -1082,15 +1082,15 @@ public class SocketListener : MonoBehaviour
         int gamechoice = int.Parse(e.data.GetField("name").str);
         int israndom = (int)e.data.GetField("rand").n;
 
-        // Origin and choice must each be 0..5. Anything else re-enables the mode buttons so the
-        // user can pick again.
-        if ((0 > gameorigin || gameorigin > 5))
+        // Origin and choice must each be 0..MODE_RANDOM. Anything else re-enables the mode
+        // buttons so the user can pick again.
+        if ((0 > gameorigin || gameorigin > (int)GameManager.STAGEMODE.MODE_RANDOM))
         {
             RefreshManager.getInstance().m_GameModeConfirm.AllButtonInteractive(true);
             return;
         }
 
-        if (0 > gamechoice || gamechoice > 5)
+        if (0 > gamechoice || gamechoice > (int)GameManager.STAGEMODE.MODE_RANDOM)
         {
             RefreshManager.getInstance().m_GameModeConfirm.AllButtonInteractive(true);
             return;
