@@ -503,7 +503,7 @@ public class EnemyManager : MonoBehaviour
 			{
 				m_isHideFlag = true;
 				GameObject effect = Resources.Load<GameObject> ("Prefabs/hide");
-				effect = Object.Instantiate (effect) as GameObject;
+				effect = Object.Instantiate (effect);
 				effect.transform.position = this.transform.position;
 				effect.transform.SetParent(CustomSceneManager.getInstance().GetCurrentSceneTransform());
 
@@ -525,7 +525,7 @@ public class EnemyManager : MonoBehaviour
 			{
 				// The hide effect played on reveal is not parented to the scene transform.
 				GameObject effect = Resources.Load<GameObject>("Prefabs/hide");
-				effect = Object.Instantiate (effect) as GameObject;
+				effect = Object.Instantiate (effect);
 				effect.transform.position = this.transform.position;
 				m_CurrentHideMoveIncrease = 1.0f;
 				m_Animation.SetHide (false, false);
@@ -548,7 +548,7 @@ public class EnemyManager : MonoBehaviour
         if (GameManager.getInstance().m_ModeType == GameManager.STAGEMODE.MODE_AWAKEN)
         {
             awakenEffect = Resources.Load<GameObject>("Prefabs/awaken");
-            awakenEffect = Object.Instantiate(awakenEffect) as GameObject;
+            awakenEffect = Object.Instantiate(awakenEffect);
             awakenEffect.GetComponent<Animator>().CrossFade("awaken", 0);
             awakenEffect.transform.position = this.transform.position;
             awakenEffect.transform.SetParent(CustomSceneManager.getInstance().GetCurrentSceneTransform());
@@ -578,7 +578,7 @@ public class EnemyManager : MonoBehaviour
 	private void isAwakening()
 	{
         GameObject awakening = Resources.Load<GameObject>("Prefabs/awakening");
-        awakening = Object.Instantiate(awakening) as GameObject;
+        awakening = Object.Instantiate(awakening);
         awakening.GetComponent<Animator>().CrossFade("awaken_off", 0);
         awakening.transform.position = this.transform.position;
         awakening.transform.SetParent(CustomSceneManager.getInstance().GetCurrentSceneTransform());
@@ -608,7 +608,7 @@ public class EnemyManager : MonoBehaviour
 	private void AwakeningAttackEffect()
 	{
 		GameObject awakening = Resources.Load<GameObject>("Prefabs/awaken_attack");
-		awakening = Object.Instantiate(awakening) as GameObject;
+		awakening = Object.Instantiate(awakening);
 		awakening.GetComponent<Animator>().CrossFade("awaken_attack", 0);
 		awakening.transform.SetParent(this.gameObject.transform);
 		awakening.transform.localPosition = new Vector3 (0, 0.5f, 0);

@@ -541,7 +541,7 @@ public class PlayerManager : MonoBehaviour
             }
 
             //각도에 따라 회전
-            m_StaminaImage.rectTransform.localRotation = Quaternion.Euler(0f, 0f, (float)m_Angle);
+            m_StaminaImage.rectTransform.localRotation = Quaternion.Euler(0f, 0f, m_Angle);
         }
     }
 

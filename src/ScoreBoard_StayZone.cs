@@ -60,7 +60,7 @@ public class ScoreBoard_StayZone : MonoBehaviour {
             m_Slots[i].transform.SetParent(transform);
 
             // Rows are stacked 40 units apart going down: slot 0 at y 0, slot 2 at y -80.
-            m_Slots[i].SetPosition(0, -40 * (float)i);
+            m_Slots[i].SetPosition(0, -40 * i);
             m_Slots[i].SetName(_infos [i].m_UserName);
             _posSize = m_Slots[i].GetSize();
 
@@ -96,7 +96,7 @@ public class ScoreBoard_StayZone : MonoBehaviour {
         // Once the result is set, late server updates must not change the board or the result
         // again.
         if (GameManager.getInstance().isGameEnd()) return;
-        m_ScoreSlotsDic[_id].m_Gauge.fillAmount = (float)_fill * 0.1f;
+        m_ScoreSlotsDic[_id].m_Gauge.fillAmount = _fill * 0.1f;
         m_ScoreSlotsDic[_id].m_PercentText.text = string.Format("{0}%", _fill * 10);
 
         if (m_ScoreSlotsDic[_id].m_Gauge.fillAmount >= 0.8f)
@@ -150,7 +150,7 @@ public class ScoreBoard_StayZone : MonoBehaviour {
                 ////여기서는 지금 현재가 몇 퍼센트인지만 넘겨주면 된다. 서버에서 이 값을 체크하면 되고,
                 m_GuageEmit.id = PlayerInfo.getInstance().m_RoomSocketID;
                 // The server gets tenths (0 to 10), the same unit SetStayZoneFillEnemy receives.
-                m_GuageEmit.guage = (int)(_guage / 10);
+                m_GuageEmit.guage = _guage / 10;
                 string senddata = Newtonsoft.Json.JsonConvert.SerializeObject(m_GuageEmit);
                 JSONObject sendobj = JSONObject.Create(senddata);
                 SocketIO.Testsingleton.getInstance().Emit("StayZonePercent", sendobj);
@@ -192,7 +192,7 @@ public class ScoreBoard_StayZone : MonoBehaviour {
 
                 ////여기서는 지금 현재가 몇 퍼센트인지만 넘겨주면 된다. 서버에서 이 값을 체크하면 되고,
                 m_GuageEmit.id = PlayerInfo.getInstance().m_RoomSocketID;
-                m_GuageEmit.guage = (int)(_guage / 10);
+                m_GuageEmit.guage = _guage / 10;
                 string senddata = Newtonsoft.Json.JsonConvert.SerializeObject(m_GuageEmit);
                 JSONObject sendobj = JSONObject.Create(senddata);
                 SocketIO.Testsingleton.getInstance().Emit("StayZonePercent", sendobj);

@@ -41,7 +41,7 @@ public class ScoreBoard_TaggerCatch : MonoBehaviour {
 
             // Same layout as the zone board: rows 40 units apart, width from the widest row,
             // height from the last row.
-            m_Slots[i].SetPosition(0, -40 * (float)i);
+            m_Slots[i].SetPosition(0, -40 * i);
             m_Slots[i].SetName(_infos [i].m_UserName);
             _posSize = m_Slots [i].GetSize ();
 

@@ -35,8 +35,8 @@ public class TaggerCatchTimeLimit : MonoBehaviour
             _diff = 0;
         }
 
-        long _min = (long)(_diff / 60);
-        long _sec = (long)_diff % 60;
+        long _min = _diff / 60;
+        long _sec = _diff % 60;
 
         // The leading "0" is literal, so 10 minutes or more shows as e.g. "010:05".
         m_TimeTxt.text = string.Format("0{0}:{1}", _min, _sec.ToString("D2"));
