@@ -121,8 +121,7 @@ public class AwakneButton : MonoBehaviour
         m_reduceDurationElapsedTime -= Time.deltaTime;
         if(m_reduceDurationElapsedTime > 0.0f)
         {
-            float temp = m_reduceDurationElapsedTime / m_basicDurationElapsedTime;
-            m_FillGauge.fillAmount = temp;
+            m_FillGauge.fillAmount = m_reduceDurationElapsedTime / m_basicDurationElapsedTime;
         }
         else
         {

@@ -28,10 +28,8 @@ public class CheckPing : MonoBehaviour
     {
         while (true)
         {
-            DateTime temp1 = System.DateTime.Now;
-            long start = temp1.Ticks;
-            // The extra true argument has no placeholder, so the URL is unchanged.
-            WWW www = new WWW(string.Format("http://global-1-game.example/", true));
+            long start = System.DateTime.Now.Ticks;
+            WWW www = new WWW("http://global-1-game.example/");
             yield return www;
 
             long end = System.DateTime.Now.Ticks;
@@ -46,9 +44,8 @@ public class CheckPing : MonoBehaviour
     {
         while (true)
         {
-            DateTime temp1 = System.DateTime.Now;
-            long start = temp1.Ticks;
-            WWW www = new WWW(string.Format("http://kr-2-game.example/", true));
+            long start = System.DateTime.Now.Ticks;
+            WWW www = new WWW("http://kr-2-game.example/");
             yield return www;
 
             long end = System.DateTime.Now.Ticks;

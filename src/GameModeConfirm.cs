@@ -166,9 +166,9 @@ public class GameModeConfirm : MonoBehaviour
     {
         GameManager.getInstance().m_ModeType = (GameManager.STAGEMODE)m_SelectedMode;
         m_ModeName.name = string.Format("{0}", m_SelectedMode);
-        string temp = Newtonsoft.Json.JsonConvert.SerializeObject(m_ModeName);
+        string jsonString = Newtonsoft.Json.JsonConvert.SerializeObject(m_ModeName);
 
-        JSONObject j = JSONObject.Create(temp);
+        JSONObject j = JSONObject.Create(jsonString);
 
         UnityEngine.Debug.Log("temp2 : " + j.ToString());
         SocketIO.Testsingleton.getInstance().Emit("StageChoice", j);
@@ -183,10 +183,9 @@ public class GameModeConfirm : MonoBehaviour
         {
             if (PlayerInfo.getInstance().m_isHost)
             {
-                int temp = m_MapSelector.GetCurrentPage();
-                m_SelectedMode = temp;
-                Debug.Log("Mode : " + temp);
-                m_ModeChangeListener.DoAnimation(temp);
+                m_SelectedMode = m_MapSelector.GetCurrentPage();
+                Debug.Log("Mode : " + m_SelectedMode);
+                m_ModeChangeListener.DoAnimation(m_SelectedMode);
                 StageChoieEmit();
             }
             m_MapSelector.m_isSelectEnd = false;

@@ -20,14 +20,11 @@ public class GetTextHeight : MonoBehaviour
     public int CalculateLengthOfMessage(string message)
     {
         int totalLength = 0;
-        Font myFont = chatText;
         CharacterInfo characterInfo = new CharacterInfo();
 
-        char[] arr = message.ToCharArray();
-
-        foreach (char c in arr)
+        foreach (char c in message)
         {
-            myFont.GetCharacterInfo(c, out characterInfo, chatText.fontSize);
+            chatText.GetCharacterInfo(c, out characterInfo, chatText.fontSize);
             totalLength += characterInfo.advance;
         }
         return totalLength;

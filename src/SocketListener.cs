@@ -1432,8 +1432,6 @@ public class SocketListener : MonoBehaviour
 
             JSONObject data = JSONObject.Create(StringData);
 
-           string x = JsonUtility.ToJson(StringData);
-
             SocketIO.Testsingleton.getInstance().Emit("ResponseRefresh", data);
         }
     }

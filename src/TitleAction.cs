@@ -237,8 +237,7 @@ public class TitleAction : MonoBehaviour
         {
             while (true)
             {
-                bool temp = SocketIO.Testsingleton.getInstance().isWebSocketConnected();
-                if (temp == false)
+                if (SocketIO.Testsingleton.getInstance().isWebSocketConnected() == false)
                 {
                     break;
                 }

@@ -1,6 +1,6 @@
 // Stand-in for the engine's runtime services: time, keys fed by the start, logging, application
 // and screen settings (from the environment), PlayerPrefs kept in a file, Resources from blank
-// placeholder files and registered prefabs, scenes, JSON and the inspector attributes.
+// placeholder files and registered prefabs, scenes and the inspector attributes.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -201,11 +201,6 @@ namespace UnityEngine
             return Directory.GetFiles(dir).Where(f => Extensions(typeof(T)).Contains(Path.GetExtension(f)))
                 .OrderBy(f => f, StringComparer.Ordinal).Select(f => (T)LoadFile(f, typeof(T))).ToArray();
         }
-    }
-
-    public static class JsonUtility
-    {
-        public static string ToJson(object obj) { return JsonConvert.SerializeObject(obj); }
     }
 
     public class SerializeField : Attribute { }
