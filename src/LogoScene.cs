@@ -179,12 +179,12 @@ public class LogoScene : MonoBehaviour
 
                 // Versions are compared part by part: "1.10" is newer than "1.1.9". A non-numeric
                 // part makes the parse throw.
-                System.Version iVersion = new System.Version(Version);
-                System.Version iAppVersion = new System.Version(AppVersion);
+                System.Version latestVersion = new System.Version(Version);
+                System.Version nowVersion = new System.Version(AppVersion);
 
                 // The server check runs only when the app is not behind. Otherwise the scene waits
                 // on the update prompt.
-                if (iVersion > iAppVersion)
+                if (latestVersion > nowVersion)
                 {
                     if (UpdateUI.activeInHierarchy == false)
                     {

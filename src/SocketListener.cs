@@ -342,18 +342,17 @@ public class SocketListener : MonoBehaviour
         string serverVersion = e.data.GetField("version").str;
         m_ServerVersion = serverVersion;
         // The parse throws if a part of the version has anything but digits.
-        System.Version serverNum = new System.Version(serverVersion);
+        System.Version latestVersion = new System.Version(serverVersion);
 
-        string appVersion = m_AppVersion;
-        System.Version appNum = new System.Version(appVersion);
+        System.Version nowVersion = new System.Version(m_AppVersion);
 
         // Both raw strings, with dots kept, are stored for display before the comparison.
         PlayerInfo.getInstance().m_NowAppVersion = m_AppVersion;
         PlayerInfo.getInstance().m_LatestAppVersion = m_ServerVersion;
 
-        // Equal or lower server numbers count as current. SetComplete picks which waiting-canvas
+        // Equal or lower server versions count as current. SetComplete picks which waiting-canvas
         // callback runs (see JoinToRoomAutoLaunch).
-        if (serverNum > appNum)
+        if (latestVersion > nowVersion)
         {
             Debug.Log("Need Update");
             RefreshManager.getInstance().m_TitleAction.m_WaitingCanvas.SetComplete(false);
