@@ -1055,14 +1055,13 @@ public class SocketListener : MonoBehaviour
         }
         string botName = e.data.GetField("Name").str;
         int angle = (int)e.data.GetField("angle").n;
-        // The payload's "delay" value is passed on as the speed argument.
-        float speed = e.data.GetField("delay").f;
+        float delay = e.data.GetField("delay").f;
         int pattern = (int)e.data.GetField("pattern").n;
 
         if (CustomSceneManager.getInstance().GetCurrentSceneName().CompareTo("GameScene") == 0)
         {
 
-            CustomCharacterController.getInstance().GetBotPatternData(botName, angle, speed, pattern);
+            CustomCharacterController.getInstance().GetBotPatternData(botName, angle, delay, pattern);
 
         }
 
@@ -1079,7 +1078,7 @@ public class SocketListener : MonoBehaviour
 
         int gameorigin = (int)e.data.GetField("origin").n;
         int gamechoice = int.Parse(e.data.GetField("name").str);
-        int israndom = (int)e.data.GetField("rand").n;
+        int rand = (int)e.data.GetField("rand").n;
 
         // Origin and choice must each be 0..MODE_RANDOM. Anything else re-enables the mode
         // buttons so the user can pick again.
@@ -1101,11 +1100,11 @@ public class SocketListener : MonoBehaviour
         {
             GameManager.getInstance().m_CountDown = true;
             RefreshManager.getInstance().RefreshModeAnimation(gameorigin);
-            RefreshManager.getInstance().m_GameModeConfirm.DoGameStart(gameorigin, gamechoice, israndom);
+            RefreshManager.getInstance().m_GameModeConfirm.DoGameStart(gameorigin, gamechoice, rand);
         }
         else if(CustomSceneManager.getInstance().GetCurrentSceneName().CompareTo("GameScene") == 0 || CustomSceneManager.getInstance().GetCurrentSceneName().CompareTo("RematchWaitScene") == 0)
         {
-            RefreshManager.getInstance().RematchStart(gameorigin, gamechoice, israndom);
+            RefreshManager.getInstance().RematchStart(gameorigin, gamechoice, rand);
         }
         
         m_JNICallQueue.Enqueue("Ready for Game");
@@ -1534,11 +1533,11 @@ public class SocketListener : MonoBehaviour
                 HostChangeEmit emit = new HostChangeEmit();
                 emit.id = PlayerInfo.getInstance().m_RoomSocketID;
 
-                string StringDataFix = JsonConvert.SerializeObject(emit);
+                string StringData = JsonConvert.SerializeObject(emit);
 
-                JSONObject dataFix = JSONObject.Create(StringDataFix);
+                JSONObject data = JSONObject.Create(StringData);
 
-                SocketIO.Testsingleton.getInstance().Emit("HostChange", dataFix);
+                SocketIO.Testsingleton.getInstance().Emit("HostChange", data);
 
                 PlayerInfo.getInstance().m_isHost = false;
             }
