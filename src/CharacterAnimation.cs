@@ -76,7 +76,7 @@ public class CharacterAnimation : MonoBehaviour {
     /// <summary>
     /// Accumulated time that is only written, never read.
     /// </summary>
-    float sex;
+    float m_AccumulatedTime;
 
     void Awake()
 	{
@@ -182,7 +182,7 @@ public class CharacterAnimation : MonoBehaviour {
         m_AnimationUpdateTime += _time;
 
 
-        sex += Time.deltaTime;
+        m_AccumulatedTime += Time.deltaTime;
         // Only one frame advances per call even if the elapsed time covers several delays.
         if (m_AnimationUpdateTime >= m_AnimationDelay)
         {

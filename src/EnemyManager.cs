@@ -332,7 +332,7 @@ public class EnemyManager : MonoBehaviour
         }
 		else if(m_isAwakeningFlag == 1)
 		{
-			isAwakening ();
+			AwakeningOn ();
 			m_isAwakeningFlag = 2;
 		}
 
@@ -575,7 +575,7 @@ public class EnemyManager : MonoBehaviour
 	/// Tints the sprite orange and starts a timer for the awakened state. Each call starts another
 	/// timer, and the first to end clears the tint and the flag.
 	/// </summary>
-	private void isAwakening()
+	private void AwakeningOn()
 	{
         GameObject awakening = Resources.Load<GameObject>("Prefabs/awakening");
         awakening = Object.Instantiate(awakening);

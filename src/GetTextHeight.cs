@@ -3,11 +3,11 @@ using UnityEngine.UI;
 
 public class GetTextHeight : MonoBehaviour
 {
-    Font chatText;
+    Font chatFont;
 
     private void Awake()
     {
-        chatText = gameObject.GetComponent<Text>().font;
+        chatFont = gameObject.GetComponent<Text>().font;
     }
     private void Update()
     {
@@ -24,7 +24,7 @@ public class GetTextHeight : MonoBehaviour
 
         foreach (char c in message)
         {
-            chatText.GetCharacterInfo(c, out characterInfo, chatText.fontSize);
+            chatFont.GetCharacterInfo(c, out characterInfo, chatFont.fontSize);
             totalLength += characterInfo.advance;
         }
         return totalLength;

@@ -189,17 +189,17 @@ public class PlayerInfo : MonoBehaviour
     /// </summary>
     public void AddRoomInfo(string _roomsocketid, string _username, string _icon)
     {
-        bool bCreate = false;
+        bool bExist = false;
 
         for(int i=0; i<m_RoomInfoList.Count; i++)
         {
             if(m_RoomInfoList[i].m_RoomSocketID.CompareTo(_roomsocketid) == 0)
             {
-                bCreate = true;
+                bExist = true;
             }
         }
 
-        if(bCreate == false)
+        if(bExist == false)
         {
             m_RoomInfoList.Add(new RoomInfo(_roomsocketid, _username, _icon));
         }

@@ -47,7 +47,7 @@ public class PlayerManager : MonoBehaviour
     private EmitPos m_EmitPos;
     private EmitAllPos m_EmitAllPos;
     private bool m_isMoveCheck;
-    private int m_isFirstMoveCheck;
+    private int m_MoveEmitCount;
 
     //공격
     private bool m_isAttackFlag;
@@ -87,7 +87,7 @@ public class PlayerManager : MonoBehaviour
         m_isReflectFlag = false;
         m_isGuardFlag = false;
         m_isAttackFlag = false;
-        m_isFirstMoveCheck = 0;
+        m_MoveEmitCount = 0;
 
         m_EmitPos = new EmitPos();
         m_EmitAllPos = new EmitAllPos();
@@ -166,8 +166,8 @@ public class PlayerManager : MonoBehaviour
 
             // Every third change also sends a full RefitPos so the server's position is corrected
             // regularly.
-            m_isFirstMoveCheck++;
-            if (m_isFirstMoveCheck >= 3)
+            m_MoveEmitCount++;
+            if (m_MoveEmitCount >= 3)
             {
                 m_EmitPos.id = PlayerInfo.getInstance().m_RoomSocketID;
                 m_EmitPos.x = m_PlayerTransform.localPosition.x;
@@ -176,7 +176,7 @@ public class PlayerManager : MonoBehaviour
                 jsonstring = JsonConvert.SerializeObject(m_EmitPos);
                 json = JSONObject.Create(jsonstring);
                 SocketIO.Testsingleton.getInstance().Emit("RefitPos", json);
-                m_isFirstMoveCheck = 0;
+                m_MoveEmitCount = 0;
             }
         }
 
@@ -483,7 +483,7 @@ public class PlayerManager : MonoBehaviour
                     }
                     // The idle branch resets the background-death marker to 0.
                     DeathPlayerInBackground = 0;
-                    m_isFirstMoveCheck = 0;
+                    m_MoveEmitCount = 0;
                     m_CurrentMoveSpeed = 0f;
 
                     m_MoveVec = Vector2.zero;
