@@ -31,7 +31,7 @@ public class JoinAction : MonoBehaviour {
                 PlayerInfo.getInstance().ResetData();
                 SoundManager.GetInstance().PlaySound(SoundClipList.getInstance().m_UISelect);
 
-                // EnterGame runs as the waiting canvas's success callback and VersionNotInvalid as
+                // EnterGame runs as the waiting canvas's success callback and VersionInvalid as
                 // its failure callback, so the room request is only sent after this check
                 // succeeds.
                 SocketIO.Testsingleton.getInstance().Emit("VersionCheck");
@@ -46,7 +46,7 @@ public class JoinAction : MonoBehaviour {
                 }
 
                 RefreshManager.getInstance().m_TitleAction.m_WaitingCanvas.SetProgressAfterSuccessFunc(EnterGame);
-                RefreshManager.getInstance().m_TitleAction.m_WaitingCanvas.SetProgressAfterFailFunc(VersionNotInvalid);
+                RefreshManager.getInstance().m_TitleAction.m_WaitingCanvas.SetProgressAfterFailFunc(VersionInvalid);
                 RefreshManager.getInstance().m_TitleAction.m_WaitingCanvas.gameObject.SetActive(true);
             }
             else
@@ -143,7 +143,7 @@ public class JoinAction : MonoBehaviour {
         }
     }
 
-    public void VersionNotInvalid()
+    public void VersionInvalid()
     {
         RefreshManager.getInstance().m_TitleAction.m_UpdateCanvas.SetActive(true);
     }

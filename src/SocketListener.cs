@@ -1596,7 +1596,7 @@ public class SocketListener : MonoBehaviour
                     SoundManager.GetInstance().PlaySound(SoundClipList.getInstance().m_UISelect);
 
                     // The join itself is deferred. The VersionCheck reply calls SetComplete, which
-                    // picks LinkFromEnterGame on success or VersionNotInvalid on failure.
+                    // picks LinkFromEnterGame on success or VersionInvalid on failure.
                     SocketIO.Testsingleton.getInstance().Emit("VersionCheck");
                     if (Application.systemLanguage.ToString() == "Korean")
                     { 
@@ -1609,7 +1609,7 @@ public class SocketListener : MonoBehaviour
                     }
 
                     RefreshManager.getInstance().m_TitleAction.m_WaitingCanvas.SetProgressAfterSuccessFunc(LinkFromEnterGame);
-                    RefreshManager.getInstance().m_TitleAction.m_WaitingCanvas.SetProgressAfterFailFunc(VersionNotInvalid);
+                    RefreshManager.getInstance().m_TitleAction.m_WaitingCanvas.SetProgressAfterFailFunc(VersionInvalid);
                     RefreshManager.getInstance().m_TitleAction.m_WaitingCanvas.gameObject.SetActive(true);
 
                 }
@@ -1636,7 +1636,7 @@ public class SocketListener : MonoBehaviour
         SocketIO.Testsingleton.getInstance().Emit("MakeToJoinRoom", data);
     }
 
-    public void VersionNotInvalid()
+    public void VersionInvalid()
     {
         RefreshManager.getInstance().m_TitleAction.m_UpdateCanvas.SetActive(true);
     }

@@ -89,7 +89,7 @@ public class TitleAction : MonoBehaviour
                     }
 
                     m_WaitingCanvas.SetProgressAfterSuccessFunc(Button_QuickMatch);
-                    m_WaitingCanvas.SetProgressAfterFailFunc(VersionNotInvalid);
+                    m_WaitingCanvas.SetProgressAfterFailFunc(VersionInvalid);
 
                     m_WaitingCanvas.gameObject.SetActive(true);
                 }
@@ -123,7 +123,7 @@ public class TitleAction : MonoBehaviour
                     }
 
                     m_WaitingCanvas.SetProgressAfterSuccessFunc(Button_CreateRoom);
-                    m_WaitingCanvas.SetProgressAfterFailFunc(VersionNotInvalid);
+                    m_WaitingCanvas.SetProgressAfterFailFunc(VersionInvalid);
 
 
                     m_WaitingCanvas.gameObject.SetActive(true);
@@ -322,7 +322,7 @@ public class TitleAction : MonoBehaviour
         }
     }
 
-    public void VersionNotInvalid()
+    public void VersionInvalid()
     {
         m_UpdateCanvas.SetActive(true);
     }
