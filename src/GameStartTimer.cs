@@ -22,8 +22,8 @@ public class GameStartTimer : MonoBehaviour
     private void OnEnable()
     {
         m_NowTime = System.DateTime.Now.Ticks;
-        // DateTime ticks are 100 ns, so 10,000,000 ticks make one second and the end is 5 s away.
-        m_EndTime = m_NowTime + (long)(10000000 * 5);
+        // The end is 5 s away.
+        m_EndTime = m_NowTime + System.TimeSpan.TicksPerSecond * 5;
         m_TimeImage.sprite = m_TimeSprites[4];
         m_PrevTime = -1;
     }
@@ -34,17 +34,17 @@ public class GameStartTimer : MonoBehaviour
         m_NowTime = System.DateTime.Now.Ticks;
         // Seconds left, rounded up: with 3.4 s remaining this is 3 + 1 = 4, so sprite index 3
         // shows and a tick sounds once per change.
-        long temp = (m_EndTime - m_NowTime)/10000000;
-        temp++;
-        if (temp > 0)
+        long secondsLeft = (m_EndTime - m_NowTime) / System.TimeSpan.TicksPerSecond;
+        secondsLeft++;
+        if (secondsLeft > 0)
         {
-            if (temp != m_PrevTime)
+            if (secondsLeft != m_PrevTime)
             {
-                m_PrevTime = temp;
+                m_PrevTime = secondsLeft;
                 SoundManager.GetInstance().PlaySound(SoundClipList.getInstance().m_CountDown);
-                if (temp <= 5)
+                if (secondsLeft <= 5)
                 {
-                    m_TimeImage.sprite = m_TimeSprites[temp - 1];
+                    m_TimeImage.sprite = m_TimeSprites[secondsLeft - 1];
                 }
             }
         }

@@ -20,15 +20,14 @@ public class TaggerCatchTimeLimit : MonoBehaviour
 
     void OnEnable()
     {
-        // Ticks are 100 ns, so 10,000,000 is one second. The default 210 s plus 3 s gives an end
-        // 213 s out.
-        m_EndTime = System.DateTime.Now.Ticks + ((m_TotalRemainTime) * 10000000 + 30000000);
+        // The default 210 s plus 3 s (30,000,000 ticks) gives an end 213 s out.
+        m_EndTime = System.DateTime.Now.Ticks + (m_TotalRemainTime * System.TimeSpan.TicksPerSecond + 30000000);
     }
     
     // Update is called once per frame
     void Update()
     {
-        long _diff = (m_EndTime - System.DateTime.Now.Ticks) / 10000000;
+        long _diff = (m_EndTime - System.DateTime.Now.Ticks) / System.TimeSpan.TicksPerSecond;
         
         if (_diff <= 0)
         {
